@@ -1,6 +1,12 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+public enum BasketballTeamId {
+    Salon = 0,
+    University = 1,
+    OneWinner = 2,
+    BestTeam = 3
+}
 /// <summary>
 /// Стадион с игроками, бегущими к мячу и трибуны зрителей
 /// </summary>

@@ -11,6 +11,7 @@ public class CoolMath
     public static float FTwo = 2.0f;
     public static int Zero = 0;
     public static int One = 1;
+    public static int Two = 2;
     public static float Half = 0.5f;
 
     public static bool FlipCoin()
