@@ -1,8 +1,9 @@
 /*
  * Fades a sprite's alpha along an inspector curve. Appear moves between any two alphas over a
- * given time. Disappear fades from full to none over two seconds and then disables the renderer.
- * The immediate variants stop any running fade so it cannot overwrite the alpha they set. Init
- * must run first to cache the SpriteRenderer.
+ * given time, or from full to none when given only the time, as when the TV comes on. Disappear
+ * fades from full to none over two seconds and then disables the renderer. The immediate variants
+ * stop any running fade so it cannot overwrite the alpha they set; AppearImmediately shows full
+ * alpha unless given another. Init must run first to cache the SpriteRenderer.
  */
 using System.Collections;
 using UnityEngine;
@@ -28,7 +29,12 @@ public class Foreground : MonoBehaviour
         StartCoroutine(_onAppear(fromAlpha, toAlpha, time));
     }
 
-    public void AppearImmediately(float alpha)
+    public void Appear(float turnOnTime)
+    {
+        Appear(_maxValue, _minValue, turnOnTime);
+    }
+
+    public void AppearImmediately(float alpha = 1.0f)
     {
         StopAllCoroutines();
         Color c = _renderer.color;

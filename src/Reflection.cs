@@ -29,7 +29,12 @@ public class Reflection : MonoBehaviour
         StartCoroutine(_onAppear(fromAlpha, toAlpha, time));
     }
 
-    public void AppearImmediately(float alpha)
+    public void Appear(float turnOnTime)
+    {
+        Appear(_maxValue, _minValue, turnOnTime);
+    }
+
+    public void AppearImmediately(float alpha = 1.0f)
     {
         StopAllCoroutines();
         Color c = _renderer.color;
