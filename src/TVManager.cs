@@ -749,6 +749,25 @@ public partial class TVManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Sets program on channel: an ad while the channel is in advertisement mode, else the day's
+    /// program
+    /// </summary>
+    /// <param name="chId">Channel id</param>
+    private void SetProgram(int chId)
+    {
+        if (_curScenes[chId] != null)
+        {
+            _curScenes[chId].DestroyScene();
+        }
+
+        GameObject prefab = _programAdFlags[chId] ? _adsScenes[UnityEngine.Random.Range(0, _adsScenes.Length)] : _curPrograms[chId];
+
+        _curScenes[chId] = Instantiate(prefab).GetComponent<TVScene>();
+        _curScenes[chId].Init();
+        _curScenes[chId].SetParent(_channelContainers[chId]);
+    }
+
     private void ShowSpark()
     {
 
