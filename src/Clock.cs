@@ -1,6 +1,7 @@
 /*
  * Shows a two-digit number built from sprites and blinks the colon. Init starts an endless blink
- * coroutine, and GameHandler calls SetTime every frame with whole seconds.
+ * coroutine; Hide stops it with the object's coroutines, so Show starts it again. GameHandler calls
+ * SetTime every frame with whole seconds.
  */
 using System.Collections;
 using UnityEngine;
@@ -25,6 +26,9 @@ public class Clock : MonoBehaviour
     public void Show()
     {
         gameObject.SetActive(true);
+        // Stopping first keeps a single blink when Show is called while the clock is shown.
+        StopAllCoroutines();
+        StartCoroutine(_onClockTick());
     }
 
     public void Hide()
