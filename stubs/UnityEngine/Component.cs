@@ -133,24 +133,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        [SerializeField] private bool _enabled = true;
-
-        public bool enabled
-        {
-            get { return _enabled; }
-            set
-            {
-                if (_enabled == value)
-                {
-                    return;
-                }
-                _enabled = value;
-                if (this is MonoBehaviour behaviour && behaviour._awoken && gameObject.activeInHierarchy)
-                {
-                    Engine.Send(behaviour, value ? "OnEnable" : "OnDisable");
-                }
-            }
-        }
+        [field: SerializeField] public bool enabled { get; set; } = true;
     }
 
     public class MonoBehaviour : Behaviour

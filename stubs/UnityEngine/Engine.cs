@@ -258,7 +258,6 @@ namespace UnityEngine
                     DestroyNow(gameObject);
                 }
             }
-            _coroutines.Clear();
 
             _loading = true;
             try

@@ -50,10 +50,6 @@ namespace UnityEngine
         /// </summary>
         public static void Destroy(Object obj)
         {
-            if (obj is Component component)
-            {
-                obj = component.gameObject;
-            }
             Engine.DestroyLater((GameObject)obj);
         }
 
