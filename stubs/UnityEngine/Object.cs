@@ -28,7 +28,7 @@ namespace UnityEngine
         /// </summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            GameObject source = original is Component component ? component.gameObject : original as GameObject;
+            GameObject source = original as GameObject;
             Dictionary<Object, Object> copies = new Dictionary<Object, Object>();
             GameObject copy = CopyHierarchy(source, null, copies);
             copy.name = source.name + "(Clone)";
