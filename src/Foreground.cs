@@ -1,9 +1,10 @@
 /*
  * Fades a sprite's alpha along an inspector curve. Appear moves between any two alphas over a
  * given time, or from full to none when given only the time, as when the TV comes on. Disappear
- * fades from full to none over two seconds and then disables the renderer. The immediate variants
- * stop any running fade so it cannot overwrite the alpha they set; AppearImmediately shows full
- * alpha unless given another. Init must run first to cache the SpriteRenderer.
+ * fades from full to none over two seconds and then disables the renderer. Appear and the
+ * immediate variants stop any running fade so it cannot overwrite the alpha they set;
+ * AppearImmediately shows full alpha unless given another. Init must run first to cache the
+ * SpriteRenderer.
  */
 using System.Collections;
 using UnityEngine;
@@ -25,6 +26,7 @@ public class Foreground : MonoBehaviour
 
     public void Appear(float fromAlpha, float toAlpha, float time)
     {
+        StopAllCoroutines();
         _renderer.enabled = true;
         StartCoroutine(_onAppear(fromAlpha, toAlpha, time));
     }

@@ -2,8 +2,8 @@
  * Fades a sprite in and out by shaping a progress value through a serialized animation curve and
  * writing the result into the renderer's alpha each frame. Init must run first, because every
  * other method uses the SpriteRenderer it caches. Appear and Disappear start frame-by-frame fade
- * coroutines, while the Immediately variants stop this component's coroutines and set the final
- * state at once.
+ * coroutines, Appear after stopping a fade still running, while the Immediately variants stop this
+ * component's coroutines and set the final state at once.
  */
 using System.Collections;
 using UnityEngine;
@@ -25,6 +25,7 @@ public class Reflection : MonoBehaviour
 
     public void Appear(float fromAlpha, float toAlpha, float time)
     {
+        StopAllCoroutines();
         _renderer.enabled = true;
         StartCoroutine(_onAppear(fromAlpha, toAlpha, time));
     }

@@ -1,5 +1,6 @@
 // The rules that the jobs rest on: the results' arithmetic, input in one frame, the censored
-// programmes' fixed outcomes and callbacks that arrive after a scene is gone.
+// programmes' fixed outcomes, fades that cut into each other and callbacks that arrive after a
+// scene is gone.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -105,6 +106,22 @@ public class RuleTests
             outcomes.Add(outcome);
         }
         Assert.Equal(2, outcomes.Count);
+    }
+
+    [Fact]
+    public void AnAppearDuringAFadeOutEndsShownAtItsAlpha()
+    {
+        TVManager tv = StartGame();
+        Reflection reflection = Play.Get<Reflection>(tv, "_screenReflection");
+        Foreground foreground = Play.Get<Foreground>(Play.Find<GameHandler>(), "_foreground");
+        reflection.Disappear();
+        foreground.Disappear();
+        Play.For(0.5f);
+        reflection.Appear(0f, 1f, 0.5f);
+        foreground.Appear(0f, 1f, 0.5f);
+        Play.For(2f);
+        Assert.Contains("TVManager/_screenReflection _screenReflection 1.00", Play.Screen());
+        Assert.Contains("GameHandler/_foreground _foreground 1.00", Play.Screen());
     }
 
     [Fact]
