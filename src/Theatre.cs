@@ -28,6 +28,8 @@ public class Theatre : TVScene {
 	private Vector3 _curtainClosePos = new Vector3( 0.0f,  7.0f);
 	private WaitForSeconds _blinkWait, _playPauseWait;
 	private AudioSource _bgSource, _voiceSource;
+	// Set once the cloud and eye loops run; they go on across acts until DestroyScene stops them.
+	private bool _isLooping;
 	
 	//=================================================
 	//						Init
@@ -76,7 +78,7 @@ public class Theatre : TVScene {
 		// Mirrors the whole stage at random so the wizard and dragon swap sides between acts.
 		scale.x = Random.Range(0, 2) == 1 ? 1 : -1;
 		_scene.localScale = scale;
-		for (int i = 0; i < _clouds.Length; i++) {
+		for (int i = 0; i < _clouds.Length && !_isLooping; i++) {
 			StartCoroutine(_onCloudMove(_clouds[i], Random.Range(_minCloudTime, _maxCloudTime)));		
 		}
 		int id = Random.Range(0, _wizardAnimationNames.Length);
@@ -94,7 +96,10 @@ public class Theatre : TVScene {
 			_bgSource.Play();
 		}
 		StartCoroutine(_onCurtainOpen());
-		StartCoroutine(_onEyesLook());
+		if (!_isLooping) {
+			StartCoroutine(_onEyesLook());
+		}
+		_isLooping = true;
 		// EndPlay may fire after the scene was destroyed, so it checks _isActive itself.
 		GameHandler.instance.WaitForAction(EndPlay, _curPlayTime);
 	}
@@ -153,8 +158,8 @@ public class Theatre : TVScene {
 			_curtain.localPosition = _curtainOpenPos - Vector3.up * _curtainCurve.Evaluate(t) * _curtainDelta;
 		}
 		yield return _playPauseWait;
-		// Restarts the cycle; each call starts new cloud and eye coroutines, so StopAllCoroutines
-		// in DestroyScene is what ends them.
+		// Restarts the cycle; the cloud and eye coroutines of the first act keep running, and
+		// StopAllCoroutines in DestroyScene is what ends them.
 		StartPlay();
 	}	
 	private IEnumerator _onEyesLook() {

@@ -97,13 +97,17 @@ public class ProgrammeTests
     [Fact]
     public void TheatreOpensTheCurtainPlaysAnActThenClosesToApplauseAndStartsTheNextAct()
     {
+        float cloudDrift = 0f;
         List<string> states = States("Culture/Theatre", 20f, theatre =>
         {
+            cloudDrift = Play.Get<Transform[]>(theatre, "_clouds").Select(cloud => Math.Abs(cloud.localPosition.y)).Append(cloudDrift).Max();
             float y = Play.Get<Transform>(theatre, "_curtain").localPosition.y;
             string voice = theatre.GetComponents<AudioSource>()[1].clip.name;
             return y >= 14.99f ? "open " + (voice == "_applause" ? "applause" : "act") : y <= 7.01f ? "closed" : "moving";
         });
         AssertCycle(states, 11, "closed", "moving", "open act", "open applause", "moving");
+        // One loop a cloud bobs it by at most 0.25 around where it stood, however many acts begin.
+        Assert.True(cloudDrift <= 0.2501f, cloudDrift.ToString());
     }
 
     [Fact]
