@@ -28,12 +28,10 @@ public class TalkShow : TVScene {
 		base.Init();
 		_blinkWait = new WaitForSeconds(_blinkTime);
 		_voiceSource 		= GetComponent <AudioSource> ();
-		Transform t = transform;
 		// The guest is chosen and created once per Init, not per Activate, so it stays the same
 		// across activations.
 		_guest = Instantiate(_guests [Random.Range(0, _guests.Length)]).GetComponent<TalkShowGuest> ();
-		_guest.Init(t);
-		t = null;
+		_guest.Init(transform);
 	}
 	
 	//=================================================
