@@ -119,7 +119,7 @@ public class Field : MonoBehaviour
         _ballDirection = Random.Range(0, 2) == 1 ? 1f : -1f;
 
         // Установка положения игроков, мяча и _playerVels
-        _ball.localPosition = new Vector2(-_ballDirection *  _ballDelta * 0.5f, Random.Range(-_playerBorderY, _playerBorderY));
+        _ball.localPosition = new Vector2(-_ballDirection * _ballDelta * CoolMath.Half, Random.Range(-_playerBorderY, _playerBorderY));
         _playerVels = new float [_players.Length];
 
         Vector2 pos;
