@@ -1,4 +1,4 @@
-// One test a job of the game, played through the example's scenes on the engine stand-in.
+// One test a feature of the game, played through the example's scenes on the engine stand-in.
 using System;
 using System.Collections.Generic;
 using System.IO;

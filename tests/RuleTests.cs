@@ -1,4 +1,4 @@
-// The rules that the jobs rest on: the results' arithmetic, input in one frame, the censored
+// The rules that the game rests on: the results' arithmetic, input in one frame, the censored
 // programmes' fixed outcomes, fades that cut into each other and callbacks that arrive after a
 // scene is gone.
 using System.Collections.Generic;
