@@ -22,7 +22,6 @@ namespace UnityEngine
         public override string name
         {
             get { return _gameObject.name; }
-            set { _gameObject.name = value; }
         }
 
         public T GetComponent<T>() where T : class
