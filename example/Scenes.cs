@@ -444,17 +444,23 @@ public static class Scenes
     {
         for (int i = 0; i < namesAndValues.Length; i += 2)
         {
-            string name = (string)namesAndValues[i];
-            FieldInfo field = null;
-            for (Type type = target.GetType(); field == null && type != null; type = type.BaseType)
-            {
-                field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            }
-            if (field == null)
-            {
-                throw new MissingFieldException(target.GetType().Name, name);
-            }
-            field.SetValue(target, namesAndValues[i + 1]);
+            FieldOf(target, (string)namesAndValues[i]).SetValue(target, namesAndValues[i + 1]);
         }
+    }
+
+    /// <summary>
+    /// The field of the target's class or of a class it derives from, private ones included.
+    /// </summary>
+    public static FieldInfo FieldOf(object target, string name)
+    {
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (field != null)
+            {
+                return field;
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
     }
 }

@@ -154,29 +154,16 @@ internal static class Play
 
     public static T Get<T>(object target, string field)
     {
-        return (T)FieldOf(target, field).GetValue(target);
+        return (T)Scenes.FieldOf(target, field).GetValue(target);
     }
 
     public static void Set(object target, string field, object value)
     {
-        FieldOf(target, field).SetValue(target, value);
+        Scenes.FieldOf(target, field).SetValue(target, value);
     }
 
     public static void Call(object target, string method)
     {
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);
-    }
-
-    private static FieldInfo FieldOf(object target, string field)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (info != null)
-            {
-                return info;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
     }
 }
